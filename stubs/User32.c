@@ -38,7 +38,7 @@ int WINAPI LoadString(HINSTANCE hInstance, UINT uID, LPSTR lpBuffer, int cchBuff
 
     if (text == NULL || cchBufferMax <= 0)
         return 0;
-    length = strlen(text) < (size_t)cchBufferMax ? (int)strlen(text) : cchBufferMax - 1;
+    length = (int)strnlen(text, cchBufferMax - 1);
     memcpy(lpBuffer, text, length);
     lpBuffer[length] = '\0';
     return length;
