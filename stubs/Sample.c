@@ -26,7 +26,7 @@ BOOL WINAPI DllMain(HINSTANCE hInstance, DWORD reason, LPVOID reserved)
 
 LONG APIENTRY CPlApplet(HWND hwndCPl, UINT uMsg, LPARAM lParam1, LPARAM lParam2)
 {
-    static const char *messages[] = { "", "", "", "", "CPL_SELECT", "CPL_DBLCLK", "CPL_STOP", "CPL_EXIT" };
+    static const char *messages[] = { "CPL_SELECT", "CPL_DBLCLK", "CPL_STOP", "CPL_EXIT" };
     static const WCHAR name[] = u"Dynamic sample";
     static const WCHAR info[] = u"An applet described by CPL_NEWINQUIRE";
     CPLINFO *cplInfo = (CPLINFO *)lParam2;
@@ -55,7 +55,7 @@ LONG APIENTRY CPlApplet(HWND hwndCPl, UINT uMsg, LPARAM lParam1, LPARAM lParam2)
     case CPL_DBLCLK:
     case CPL_STOP:
     case CPL_EXIT:
-        printf("Sample.cpl: %s, applet %d\n", messages[uMsg], applet);
+        printf("Sample.cpl: %s, applet %d\n", messages[uMsg - CPL_SELECT], applet);
         fflush(stdout);
         return uMsg == CPL_DBLCLK && lParam2 != APPLET_DATA(applet);
     }
