@@ -199,14 +199,14 @@ namespace AppletEngine
         {
             try
             {
-                int appNameSize = 260;
-                StringBuilder appName = new StringBuilder( appNameSize );
-                int chars = LoadString(_appletLibrary.LibraryHandle, (uint)_info.InformationResourceId, appName, appNameSize);
+                int descriptionSize = 260;
+                StringBuilder description = new StringBuilder( descriptionSize );
+                int chars = LoadString(_appletLibrary.LibraryHandle, (uint)_info.InformationResourceId, description, descriptionSize);
         
                 // If resource was discovered save it otherwise go on
                 if (chars > 0)
                 {
-                    _description = appName.ToString();
+                    _description = description.ToString();
                 }
             }
             catch( Exception exc )
