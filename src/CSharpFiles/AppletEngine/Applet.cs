@@ -167,8 +167,8 @@ namespace AppletEngine
                 }
                 catch {}
                 
-                _name = _dynInfo.NameCharArray.ToString();
-                _description = _dynInfo.InfoCharArray.ToString();
+                _name = _dynInfo.NameCharArray;
+                _description = _dynInfo.InfoCharArray;
             }
         }
         #endregion
